@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Spine.Unity;
-using Spine;
 using DG.Tweening;
 
 /// <summary>

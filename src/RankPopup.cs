@@ -89,8 +89,8 @@ public class RankPopup : BasePopUp {
             {
                 RectTransform rt = ranks[i];
                 float iEndY = pys[i-1];
-                seq.Append(rtCurRank.DOAnchorPosY(iEndY, moveTime)
-                .Join(rt.DOAnchorPosY(pys[i], moveTime))).AppendInterval(moveTime);
+                seq.Append(rtCurRank.DOAnchorPosY(iEndY, moveTime))
+                .Join(rt.DOAnchorPosY(pys[i], moveTime)).AppendInterval(moveTime);
             }
 
 
