@@ -76,6 +76,23 @@ public static class Scenes
         return button;
     }
 
+    static Image Image(string name, Transform parent, Vector3 pos)
+    {
+        Image image = Make(name, parent, pos, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
+        image.sprite = Resources.Load<Sprite>(name);
+        return image;
+    }
+
+    /// <summary>A UI tool dragged by UGUIDrag that reports the targets it passes over.</summary>
+    static CollisionTriggerTool Tool(string name, Transform parent, Vector3 pos, params Collider2D[] targets)
+    {
+        Image image = Image(name, parent, pos);
+        image.gameObject.AddComponent<UGUIDrag>();
+        CollisionTriggerTool tool = image.gameObject.AddComponent<CollisionTriggerTool>();
+        tool.targets = targets;
+        return tool;
+    }
+
     static Particle2DSystem Particle(string name, Transform parent)
     {
         Particle2DSystem particle = Add<Particle2DSystem>(name, parent);
