@@ -14,7 +14,10 @@ public static class Scenes
     public static void Register()
     {
         SceneManager.Register("StoryPage", BuildStoryPage);
+        SceneManager.Register("MapPage", BuildMapPage);
         Resources.Register("IapPopUp", delegate { return IapPopUpPrefab("IapPopUp"); });
+        Resources.Register("MiniIapPopup", delegate { return IapPopUpPrefab("MiniIapPopup"); });
+        Resources.Register("RateUsPopUp", RateUsPopUpPrefab);
     }
 
     static void BuildStoryPage()
@@ -26,6 +29,62 @@ public static class Scenes
             manager.pages[i] = Make("Page" + (i + 1), canvas, Vector3.zero, typeof(RectTransform), typeof(Image));
         manager.skipParticle = Particle("skipParticle", canvas);
         Button("Skip", canvas, new Vector3(300, 450), manager.OnClickSkip);
+    }
+
+    /// <summary>Stages "1".."6" in a row, 2..5 holding their locks, 6 the shop; a teach light over each of 1..5.</summary>
+    static void BuildMapPage()
+    {
+        Transform canvas = Canvas();
+        MapPageManager manager = Page<MapPageManager>(canvas);
+        manager.menuController = Menu(canvas, null, null);
+        manager.mapMat1 = new Material();
+        manager.mapMat1.name = "mapMat1";
+
+        MapPageViewController view = Add<MapPageViewController>("MapView", canvas);
+        manager.viewController = view;
+        manager.mapLayerContainer = Add<MapLayer>("MapLayer", view.transform);
+        view.container = manager.mapLayerContainer.transform;
+        view.level_locks = new GameObject[4];
+        view.handTips = Sprite("handTips", canvas, Vector3.zero).transform;
+        view.handTips.gameObject.SetActive(false);
+        view.particle2D = Particle("particle2D", view.transform);
+        Add<SpriteLayerInputManager>("SpriteInput", canvas).receiver = view.gameObject;
+
+        MapUIController ui = Add<MapUIController>("MapUI", canvas);
+        manager.uiController = ui;
+        ui.btnHome = (RectTransform)Image("btnHome", canvas, new Vector3(-300, 100)).transform;
+        manager.StoreBtn = (RectTransform)Make("Store", canvas, Vector3.zero, typeof(RectTransform)).transform;
+        ui.btnStore = (RectTransform)Image("btnStore", manager.StoreBtn, new Vector3(300, 100)).transform;
+        manager.moreBtn = (RectTransform)Image("moreBtn", canvas, new Vector3(300, -450)).transform;
+        ui.btnHome.gameObject.SetActive(false);
+        ui.btnStore.gameObject.SetActive(false);
+        ui.teachMask = Make("teachMask", canvas, Vector3.zero, typeof(RectTransform));
+        ui.teachMask.SetActive(false);
+        ui.teachLights = new Transform[5];
+        for (int i = 1; i <= 6; i++)
+        {
+            Vector3 pos = new Vector3(-420 + 120 * i, 200);
+            Transform stage = Sprite(i.ToString(), view.container, pos, 100).transform;
+            if (i == 6)
+                view.shopCollider = stage.GetComponent<BoxCollider2D>();
+            if (i >= 2 && i <= 5)
+                view.level_locks[i - 2] = Sprite("lock" + i, stage, Vector3.zero).gameObject;
+            if (i <= 5)
+            {
+                Button light = Button("Light" + i, ui.teachMask.transform, pos, delegate { view.onClickByTeachMode(stage); });
+                Image("arrow" + i, light.transform, new Vector3(0, 80)).gameObject.SetActive(false);
+                light.gameObject.SetActive(false);
+                ui.teachLights[i - 1] = light.transform;
+            }
+        }
+    }
+
+    static GameObject RateUsPopUpPrefab()
+    {
+        RateUsPopUp popup = Add<RateUsPopUp>("RateUsPopUp", null);
+        Button("Rate", popup.transform, new Vector3(0, -100), popup.onClickRate);
+        Button("Later", popup.transform, new Vector3(0, -200), popup.onClickLater);
+        return popup.gameObject;
     }
 
     /// <summary>The shop popup: buy, video and close buttons.</summary>

@@ -206,6 +206,8 @@ public class MapPageViewController : MonoBehaviour
             default:
                 return;
         }
+        StartCoroutine(goScene(name, idx));
+        isGoScene = true;
         moveToCenter(tf);
     }
 

@@ -1,15 +1,8 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StoryTests : GameTest
 {
-    public StoryTests()
-    {
-        // The map is its own job; here it only has to be asked for.
-        SceneManager.Register("MapPage", delegate { });
-    }
-
     [Fact]
     public void StoryNarratesThreePagesThenLoadsTheMap()
     {
