@@ -14,6 +14,8 @@ public static class Program
     public static void Main(string[] args)
     {
         Scenes.Register();
+        if (args.Length > 1 && args[1] == "practice")
+            GameDataManager.Instance.isPractice = true;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "StoryPage");
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
+using Bones2D;
 
 /// <summary>
 /// The host's scene and prefab builders: each makes what the scene file would hold, under a Canvas-tagged root:
@@ -15,6 +16,12 @@ public static class Scenes
     {
         SceneManager.Register("StoryPage", BuildStoryPage);
         Resources.Register("IapPopUp", delegate { return IapPopUpPrefab("IapPopUp"); });
+        SceneManager.Register("RacePage", BuildRacePage);
+        Resources.Register("PracticeButton", PracticeButtonPrefab);
+        Resources.Register("PlayButton", PlayButtonPrefab);
+        Resources.Register("PressButton", PressButtonPrefab);
+        Resources.Register("PracticePopup", PracticePopupPrefab);
+        Resources.Register("RankPopup", RankPopupPrefab);
     }
 
     static void BuildStoryPage()
@@ -26,6 +33,144 @@ public static class Scenes
             manager.pages[i] = Make("Page" + (i + 1), canvas, Vector3.zero, typeof(RectTransform), typeof(Image));
         manager.skipParticle = Particle("skipParticle", canvas);
         Button("Skip", canvas, new Vector3(300, 450), manager.OnClickSkip);
+    }
+
+    static void BuildRacePage()
+    {
+        Transform canvas = Canvas();
+        RacePageManager manager = Page<RacePageManager>(canvas);
+        manager.bg = Make("bg", canvas, Vector3.zero, typeof(RectTransform), typeof(RawImage), typeof(BackgroundController)).GetComponent<BackgroundController>();
+        manager.rbg = Make("rbg", canvas, Vector3.zero, typeof(RectTransform), typeof(RawImage), typeof(BackgroundController)).GetComponent<BackgroundController>();
+        manager.bgsounds = new AudioClip[] { Resources.Load<AudioClip>("Race/bg_practice"), Resources.Load<AudioClip>("Race/bg_race") };
+        GameObject player = Make("player", canvas, new Vector3(-600, -250), typeof(Armature), typeof(Animator), typeof(PlayerController));
+        player.GetComponent<Animator>().eventFunction = "onCallback";
+        manager.player = player.GetComponent<PlayerController>();
+        manager.player.player = player.GetComponent<Armature>();
+        GameObject bar = Image("progressBg", canvas, new Vector3(0, 460)).gameObject;
+        manager.progress = Image("progress", bar.transform, Vector3.zero);
+        manager.progress.fillAmount = 0f;
+        bar.SetActive(false);
+        manager.progressTxt = Add<Text>("progressTxt", canvas, new Vector3(0, 410));
+
+        manager.podiumBg = Image("podiumBg", canvas, new Vector3(768, 0)).transform;
+        manager.podium = Make("podium", manager.podiumBg, new Vector3(0, -100)).transform;
+        manager.medals = new Transform[3];
+        manager.medalPlates = new RectTransform[3];
+        Transform plates = Make("plates", canvas, new Vector3(384, -400), typeof(RectTransform)).transform;
+        UnityAction<CollisionTriggerTool>[] onHovers = { manager.onHoverMedal3, manager.onHoverMedal2, manager.onHoverMedal1 };
+        for (int i = 0; i < 3; i++)
+        {
+            SpriteRenderer place = Sprite("place" + (i + 1), manager.podium, new Vector3(i == 0 ? 0 : i * 440 - 660, -30 * i), 150);
+            Transform spot = Make("spot", Sprite("figure" + (i + 1), place.transform, new Vector3(0, 120)).transform, new Vector3(0, -30)).transform;
+            Sprite("medal" + (i + 1), spot, Vector3.zero).enabled = false;
+            manager.medals[i] = Sprite("mark" + (i + 1), manager.podiumBg, new Vector3(i * 200 - 200, 200)).transform;
+        }
+        for (int i = 0; i < 3; i++)
+        {
+            manager.medalPlates[i] = (RectTransform)Image("plate" + (i + 1), plates, new Vector3(130, 0)).transform;
+            Tool("plateMedal" + (i + 1), manager.medalPlates[i], Vector3.zero, manager.podium.GetChild(2 - i).GetComponent<Collider2D>()).onHover.AddListener(onHovers[i]);
+        }
+        manager.finger = (RectTransform)Image("finger", canvas, Vector3.zero).transform;
+        manager.finger.gameObject.SetActive(false);
+        manager.menuController = Menu(canvas, null, null);
+    }
+
+    static GameObject PracticeButtonPrefab()
+    {
+        PracticeButtonController button = Prefab<PracticeButtonController>("PracticeButton");
+        button.GetComponent<Button>().onClick.AddListener(button.onClick);
+        return button.gameObject;
+    }
+
+    /// <summary>The race's tap button: its ring and marks in a container, its ratings beside.</summary>
+    static GameObject PlayButtonPrefab()
+    {
+        PlayButtonController button = Prefab<PlayButtonController>("PlayButton");
+        button.GetComponent<Button>().onClick.AddListener(button.onClick);
+        button.container = (RectTransform)Make("container", button.transform, Vector3.zero, typeof(RectTransform)).transform;
+        string[] names = { "bottom", "top", "shiny", "bottom_l", "top_l", "bing", "miss", "good", "cool", "perfect" };
+        Image[] images = new Image[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            images[i] = Image(names[i], i < 6 ? button.container : button.transform, i == 1 ? new Vector3(-118, 135) : Vector3.zero);
+            if (i >= 5)
+                images[i].transform.localScale = Vector3.zero;
+            else if (i >= 2)
+                images[i].gameObject.SetActive(false);
+        }
+        button.bottom = images[0];
+        button.top = images[1];
+        button.shiny = images[2];
+        button.bottom_l = images[3];
+        button.top_l = images[4];
+        button.bing = images[5];
+        button.miss = images[6];
+        button.good = images[7];
+        button.cool = images[8];
+        button.perfect = images[9];
+        return button.gameObject;
+    }
+
+    static GameObject PressButtonPrefab()
+    {
+        PressButtonController button = Prefab<PressButtonController>("PressButton");
+        button.GetComponent<Button>().onClick.AddListener(button.onClick);
+        return button.gameObject;
+    }
+
+    /// <summary>The practice and race popup: tips, success, failed and race panels with their buttons, and a
+    /// 3-2-1 count.</summary>
+    static GameObject PracticePopupPrefab()
+    {
+        PracticePopup popup = Add<PracticePopup>("PracticePopup", null);
+        popup.tips = Panel("tips", popup.transform, "Start", popup.onClickTips);
+        popup.success = Panel("success", popup.transform, "Thanks", popup.onClickThanks);
+        popup.faild = Panel("faild", popup.transform, "Retry", popup.onClickRetry);
+        popup.race = Panel("race", popup.transform, "Go", popup.onClickRace);
+        popup.count = Make("count", popup.transform, Vector3.zero, typeof(RectTransform));
+        for (int i = 3; i > 0; i--)
+            Image(i.ToString(), popup.count.transform, Vector3.zero).gameObject.SetActive(false);
+        popup.count.SetActive(false);
+        return popup.gameObject;
+    }
+
+    /// <summary>The rank table: five rows (each with a plain and a highlighted back), the three racers and their
+    /// scores in rows 1-3, the player in row 3.</summary>
+    static GameObject RankPopupPrefab()
+    {
+        RankPopup popup = Add<RankPopup>("RankPopup", null);
+        popup.ranks = new RectTransform[5];
+        popup.players = new RectTransform[3];
+        popup.scores = new Image[3];
+        for (int i = 0; i < 5; i++)
+        {
+            popup.ranks[i] = (RectTransform)Image("rank" + (i + 1), popup.transform, new Vector3(0, 200 - 100 * i)).transform;
+            Transform back = Make("back", popup.ranks[i], Vector3.zero, typeof(RectTransform)).transform;
+            Image("plain", back, Vector3.zero).gameObject.SetActive(i != 2);
+            Image("mine", back, Vector3.zero).gameObject.SetActive(i == 2);
+            if (i > 2)
+                continue;
+            popup.players[i] = (RectTransform)Image("racer" + (i + 1), popup.ranks[i], new Vector3(-150, 0)).transform;
+            popup.scores[i] = Image("score" + (i + 1), popup.ranks[i], new Vector3(150, 0));
+        }
+        popup.scores[2].color = new Color(1f, 0.8f, 0f);
+        Button("Close", popup.transform, new Vector3(250, 350), popup.Close);
+        return popup.gameObject;
+    }
+
+    /// <summary>A hidden popup panel with its button.</summary>
+    static GameObject Panel(string name, Transform parent, string button, UnityAction onClick)
+    {
+        GameObject panel = Image(name, parent, Vector3.zero).gameObject;
+        Button(button, panel.transform, new Vector3(0, -200), onClick);
+        panel.SetActive(false);
+        return panel;
+    }
+
+    /// <summary>A tappable prefab root: an Image and a Button beside its controller.</summary>
+    static T Prefab<T>(string name) where T : Component
+    {
+        return Make(name, null, Vector3.zero, typeof(RectTransform), typeof(Image), typeof(Button), typeof(T)).GetComponent<T>();
     }
 
     /// <summary>The shop popup: buy, video and close buttons.</summary>

@@ -104,7 +104,7 @@ public class RacePageManager : GamePageManager
         progress.transform.parent.gameObject.SetActive(false);
 
         // The finger hint starts only once the first plate has slid in, pointing from plate 0 to
-        // medals[2]; the drag order that follows is plate 0, then 2, then 1.
+        // medals[2].
         medalPlates[0].DOAnchorPosX(-130, 1f).OnComplete(() =>
         {
             finger.gameObject.SetActive(true);
@@ -145,7 +145,7 @@ public class RacePageManager : GamePageManager
         medalPlates[2].DOAnchorPosX(-130, 1f).OnComplete(() =>
         {
             finger.gameObject.SetActive(true);
-            finger.position = medalPlates[0].position;
+            finger.position = medalPlates[2].position;
             DOTween.Kill(finger);
             finger.DOMove(medals[0].position, 3.0f).SetLoops(-1);
         });
@@ -267,8 +267,6 @@ public class RacePageManager : GamePageManager
         {
             if (checkRaceGame(Time.deltaTime))
             {
-                // _raceTime is never reset here, so after the first 2 s a button is attempted on
-                // every frame that checkRaceGame allows.
                 if (_raceTime < 2f)
                 {
                     _raceTime += Time.deltaTime;
@@ -287,6 +285,7 @@ public class RacePageManager : GamePageManager
                         addRaceButton(false);
                         _raceBtnCnt = 0;
                     }
+                    _raceTime = 0;
                 }
             }
         }
