@@ -19,7 +19,7 @@ public class GameDataManager : MonoBehaviour
 
     public string[] m_dresssKey = { SaveKey.top.ToString(), SaveKey.skirt.ToString(), SaveKey.shoe.ToString(), SaveKey.glove.ToString(), SaveKey.headwear.ToString() };
     public bool isFirstInMap = true;
-    public bool isPractice = false;
+    public bool isPractice = true;
     public GameObject Makeup;
 
     public static GameDataManager Instance

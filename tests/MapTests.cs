@@ -88,6 +88,10 @@ public class MapTests : GameTest
     {
         AtLevel(6);
         Assert.False(Shown("teachMask"));
+        PluginManager.Instance.videoAnswer = true;
+        Tap("5");
+        Tap("Video");
+        Engine.Step(1f);
         Tap("5");
         Engine.Step(1.6f);
         Assert.Equal("RacePage", Scene());
