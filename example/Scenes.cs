@@ -14,6 +14,7 @@ public static class Scenes
     public static void Register()
     {
         SceneManager.Register("StoryPage", BuildStoryPage);
+        SceneManager.Register("PracticePage", BuildPracticePage);
         Resources.Register("IapPopUp", delegate { return IapPopUpPrefab("IapPopUp"); });
     }
 
@@ -26,6 +27,51 @@ public static class Scenes
             manager.pages[i] = Make("Page" + (i + 1), canvas, Vector3.zero, typeof(RectTransform), typeof(Image));
         manager.skipParticle = Particle("skipParticle", canvas);
         Button("Skip", canvas, new Vector3(300, 450), manager.OnClickSkip);
+    }
+
+    static void BuildPracticePage()
+    {
+        Transform canvas = Canvas();
+        PracticeManager manager = Page<PracticeManager>(canvas);
+        manager.hair = Sprite("hair", canvas, new Vector3(-100, 360)).gameObject;
+        manager.shortHair = Sprite("shortHair", canvas, new Vector3(-100, 360)).gameObject;
+        manager.glass = Sprite("glass", canvas, new Vector3(-100, 250)).gameObject;
+        manager.glass.GetComponent<SpriteRenderer>().enabled = false;
+        manager.top = Sprite("top", canvas, new Vector3(-100, 100)).gameObject;
+        manager.skirt = Sprite("skirt", canvas, new Vector3(-100, -50)).gameObject;
+        manager.newDress = Sprite("newDress", canvas, new Vector3(-100, 50)).gameObject;
+        manager.uiDress = Sprite("uiDress", canvas, new Vector3(-100, 50)).gameObject;
+        manager.shoe = Sprite("shoe", canvas, new Vector3(-100, -350)).gameObject;
+        manager.newShoe = Sprite("newShoe", canvas, new Vector3(-100, -350)).gameObject;
+        manager.uiShoe = Sprite("uiShoe", canvas, new Vector3(-100, -350)).gameObject;
+        manager.shortHair.SetActive(false);
+        manager.newDress.SetActive(false);
+        manager.uiDress.SetActive(false);
+        manager.newShoe.SetActive(false);
+        manager.uiShoe.SetActive(false);
+
+        string[] items = { "dress", "shoes", "glasses", "comb" };
+        Vector3[] spots = { new Vector3(-100, 50), new Vector3(-100, -350), new Vector3(-100, 250), new Vector3(-100, 380) };
+        float[] sizes = { 200f, 120f, 80f, 120f };
+        manager.dragers = new Transform[4];
+        manager.targets = new Transform[4];
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject target = Make(items[i] + "Target", canvas, spots[i], typeof(BoxCollider2D));
+            target.GetComponent<BoxCollider2D>().size = new Vector2(sizes[i], sizes[i]);
+            manager.targets[i] = target.transform;
+            SpriteRenderer drager = Sprite(items[i] + "Item", canvas, new Vector3(250, 250 - 200 * i), 100f);
+            drager.gameObject.AddComponent<SpriteDrag>();
+            manager.dragers[i] = drager.transform;
+        }
+        for (int i = 0; i < 4; i++)
+            Make("point" + (i + 1), manager.targets[3], new Vector3(i % 2 == 0 ? -40 : 40, 40 - 20 * i));
+
+        manager.comb = Sprite("comb", canvas, Vector3.zero).transform;
+        manager.comb.gameObject.SetActive(false);
+        manager.handTips = Sprite("handTips", canvas, Vector3.zero).transform;
+        manager.handTips.gameObject.SetActive(false);
+        manager.menuController = Menu(canvas, manager.enterPracticeScene, null);
     }
 
     /// <summary>The shop popup: buy, video and close buttons.</summary>
