@@ -1,6 +1,5 @@
 using Bones2D;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -11,8 +10,6 @@ public class RaceTests : GameTest
 {
     public RaceTests()
     {
-        // The map is its own job; here it only has to be asked for.
-        SceneManager.Register("MapPage", delegate { });
         GameDataManager.Instance.isPractice = true;
         Load("RacePage");
     }
