@@ -14,7 +14,9 @@ public static class Scenes
     public static void Register()
     {
         SceneManager.Register("StoryPage", BuildStoryPage);
+        SceneManager.Register("MakeupPage", BuildMakeupPage);
         Resources.Register("IapPopUp", delegate { return IapPopUpPrefab("IapPopUp"); });
+        Resources.Register("EyeshadowDiyPopup", EyeshadowDiyPopupPrefab);
     }
 
     static void BuildStoryPage()
@@ -26,6 +28,111 @@ public static class Scenes
             manager.pages[i] = Make("Page" + (i + 1), canvas, Vector3.zero, typeof(RectTransform), typeof(Image));
         manager.skipParticle = Particle("skipParticle", canvas);
         Button("Skip", canvas, new Vector3(300, 450), manager.OnClickSkip);
+    }
+
+    /// <summary>The face with its paint areas (each with a guide under a child), eight pages of toolboxes holding the
+    /// paint tools and the product buttons and tools, and the sidebar docked at the right edge.</summary>
+    static void BuildMakeupPage()
+    {
+        Transform canvas = Canvas();
+        MakeupPageManager manager = Page<MakeupPageManager>(canvas);
+        MakeupViewManager view = Add<MakeupViewManager>("MakeupViewManager", canvas);
+        MakeupUIController ui = Add<MakeupUIController>("MakeupUIController", canvas);
+        manager.gameViewController = view;
+        manager.uiController = ui;
+        manager.menuController = Menu(canvas, null, delegate { view.onGameSuccess(); manager.menuController.onClickDone(); });
+        manager.menuController.doneBtn.SetActive(true);
+
+        view.m_progressBg = Image("ProgressBg", canvas, new Vector3(0, 450)).gameObject;
+        Image("ProgressFill", view.m_progressBg.transform, Vector3.zero).fillAmount = 0f;
+        view.m_progressBg.SetActive(false);
+
+        SpriteRenderer face = Sprite("Makeup", canvas, new Vector3(-50, 100));
+        view.makeup = face.gameObject;
+        view.eyes = Sprite("eyes", face.transform, new Vector3(0, 170));
+
+        PageView pageView = Make("PageView", canvas, new Vector3(0, -400), typeof(RectTransform), typeof(PageView)).GetComponent<PageView>();
+        pageView.onPageChanged.AddListener(view.onPageChange);
+        view.toolboxs = new RectTransform[8];
+        for (int i = 0; i < 8; i++)
+        {
+            Transform page = Make("Page" + (i + 1), pageView.transform, Vector3.zero, typeof(RectTransform)).transform;
+            view.toolboxs[i] = (RectTransform)Image("Toolbox" + (i + 1), page, new Vector3(-50, 0)).transform;
+        }
+
+        string[] groups = { "zexia", "xiurong", "highline" };
+        int[] counts = { 2, 6, 5 };
+        UnityAction<CollisionTriggerTool>[] hovers = { view.onHoverZexia, view.onHoverZexiabi, view.onHoverXiurong, view.onHoverXiurongbi, view.onHoverHighLine, view.onHoverHighLinebi };
+        for (int g = 0; g < 3; g++)
+        {
+            Transform group = Make(groups[g], face.transform, new Vector3(0, 100 - 100 * g)).transform;
+            Collider2D[] areas = new Collider2D[counts[g]];
+            for (int i = 0; i < areas.Length; i++)
+            {
+                SpriteRenderer area = Sprite("" + (i + 1), group, new Vector3(-250 + 80 * i, 0), 60);
+                area.color = new Color(1, 1, 1, 0);
+                Sprite("guide", Make("tip", area.transform, Vector3.zero).transform, Vector3.zero);
+                areas[i] = area.GetComponent<Collider2D>();
+            }
+            for (int k = 0; k < 2; k++)
+            {
+                CollisionTriggerTool tool = Tool(groups[g] + (k == 0 ? "Tool" : "Eraser"), view.toolboxs[g], new Vector3(-160 + 75 * k, 0), areas);
+                tool.onHover.AddListener(hovers[2 * g + k]);
+                tool.onEnd.AddListener(delegate { view.onProgreeToolEnd(); });
+            }
+        }
+
+        string[] products = { "Eyes", "Eyebrow", "Eyeliner", "Eyelash", "Eyeshadow", "Blusher", "Lipstick", "MutiLipstick" };
+        int[] pageOf = { 3, 3, 4, 4, 5, 6, 7, 7 };
+        UnityAction[] shows = { ui.showEyeSidebar, ui.showEyebrowSidebar, ui.showEyelinerSidebar, ui.showEyelashSidebasr, ui.showEyeshadowSidebar, ui.showBlusherSidebar, ui.showLipstickerSidebar, ui.showMutiLipstickerSidebar };
+        Image[] boxes = new Image[8];
+        RectTransform[] tools = new RectTransform[8];
+        for (int i = 0; i < 8; i++)
+        {
+            Transform box = view.toolboxs[pageOf[i]];
+            boxes[i] = Button(products[i] + "Btn", box, new Vector3(-160 + 75 * box.childCount, 0), shows[i]).GetComponent<Image>();
+            if (i == 0)
+                continue;
+            tools[i] = (RectTransform)Make(products[i] + "Tool", box, new Vector3(-160 + 75 * box.childCount, 0), typeof(RectTransform), typeof(MakeupTool)).transform;
+            Image("icon", tools[i], Vector3.zero);
+        }
+        Button("DiyBtn", view.toolboxs[5], new Vector3(-10, 0), delegate { ui.onShowDiyEyeshadow((RectTransform)canvas); });
+        view.eyebrowTool = tools[1].GetComponent<MakeupTool>();
+        view.eyelinerTool = tools[2].GetComponent<MakeupTool>();
+        view.eyelashTool = tools[3].GetComponent<MakeupTool>();
+        view.eyeshadowTool = tools[4].GetComponent<MakeupTool>();
+        view.blusherTool = tools[5].GetComponent<MakeupTool>();
+        view.lipstickTool = tools[6].GetComponent<MakeupTool>();
+        view.mutilLipstickTool = tools[7].GetComponent<MakeupTool>();
+        ui.eyeBrowTool = tools[1];
+        ui.eyeLinerTool = tools[2];
+        ui.eyeLashTool = tools[3];
+        ui.eyeshadowTool = tools[4];
+        ui.blusherTool = tools[5];
+
+        ui.eyebrowBox = boxes[1];
+        ui.eyeshadowBox = boxes[4];
+        ui.blusherBox = boxes[5];
+        ui.eyebrowBox.sprite = ui.eyebrowNormalSprite = Resources.Load<Sprite>("eyebrow_normal");
+        ui.eyeshadowBox.sprite = ui.eyeshadowNormalBox = Resources.Load<Sprite>("eyeshadow_normal");
+        ui.blusherBox.sprite = ui.blusherNormalSprite = Resources.Load<Sprite>("blusher_normal");
+        ui.eyeborwUsedSprite = Resources.Load<Sprite>("eyebrow_used");
+        ui.eyeshadowUsedBox = Resources.Load<Sprite>("eyeshadow_used");
+        ui.blusherUsedSprite = Resources.Load<Sprite>("blusher_used");
+
+        Transform dock = Make("Dock", canvas, new Vector3(384, 0), typeof(RectTransform)).transform;
+        ui.sidebar = (RectTransform)Image("Sidebar", dock, new Vector3(80, 0)).transform;
+        ui.m_sidebarContent = (RectTransform)Make("SidebarContent", ui.sidebar, Vector3.zero, typeof(RectTransform)).transform;
+        Button("HideBtn", ui.sidebar, new Vector3(-80, 0), ui.hideSidebar);
+        ui.sidebar.gameObject.SetActive(false);
+        ui.m_iconsContent = (RectTransform)Make("IconsContent", canvas, new Vector3(2000, 2000), typeof(RectTransform)).transform;
+    }
+
+    static GameObject EyeshadowDiyPopupPrefab()
+    {
+        EyeshadowDiyPopup popup = Add<EyeshadowDiyPopup>("EyeshadowDiyPopup", null);
+        Button("Close", popup.transform, new Vector3(250, 350), popup.onClickClose);
+        return popup.gameObject;
     }
 
     /// <summary>The shop popup: buy, video and close buttons.</summary>

@@ -294,7 +294,7 @@ public class MakeupUIController : MonoBehaviour
     public void unlockAllItems()
     {
         unlockItems(m_eyeIcons); unlockItems(m_eyelinerIcons); unlockItems(m_eyelashIcons); unlockItems(m_blusherIcons); unlockItems(m_eyebrowIcons);
-        unlockItems(m_lipstickerIcons); unlockItems(m_mutLipstickerIcons);
+        unlockItems(m_lipstickerIcons); unlockItems(m_mutLipstickerIcons); unlockItems(m_eyeshadowIcons);
     }
 
     private void unlockItems(RectTransform rt)

@@ -605,6 +605,9 @@ public class MakeupViewManager : BaseView
 
 	public void onGameSuccess ()
 	{
+		makeup.transform.SetParent(null);
+		DontDestroyOnLoad(makeup);
+		GameDataManager.Instance.Makeup = makeup;
 	}
 
 }
