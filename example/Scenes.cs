@@ -14,6 +14,7 @@ public static class Scenes
     public static void Register()
     {
         SceneManager.Register("StoryPage", BuildStoryPage);
+        SceneManager.Register("HairPage", BuildHairPage);
         Resources.Register("IapPopUp", delegate { return IapPopUpPrefab("IapPopUp"); });
     }
 
@@ -26,6 +27,119 @@ public static class Scenes
             manager.pages[i] = Make("Page" + (i + 1), canvas, Vector3.zero, typeof(RectTransform), typeof(Image));
         manager.skipParticle = Particle("skipParticle", canvas);
         Button("Skip", canvas, new Vector3(300, 450), manager.OnClickSkip);
+    }
+
+    /// <summary>The salon: the model's hair layers, six pages of tools, the sidebar and the menu.</summary>
+    static void BuildHairPage()
+    {
+        Transform canvas = Canvas();
+        HairPageManager manager = Page<HairPageManager>(canvas);
+        HairGameViewManager view = Add<HairGameViewManager>("HairGameView", canvas);
+        HairUIController ui = Add<HairUIController>("UI", canvas, new Vector3(384, 0));
+        manager.gameViewController = view;
+        manager.uiController = ui;
+        Transform model = manager.modelContainer = Make("Model", canvas, Vector3.zero).transform;
+        Vector3 head = new Vector3(0, 150);
+        view.dirty = Sprite("dirty", model, head, 300);
+        for (int i = 1; i <= 3; i++)
+            Sprite(i.ToString(), view.dirty.transform, Vector3.zero).enabled = i == 1;
+        view.water = Sprite("water", model, head).gameObject;
+        view.water.GetComponent<SpriteRenderer>().enabled = false;
+        view.messy_hair = Make("messy_hair", model, head).transform;
+        Transform patches = Make("patches", model, head).transform;
+        Collider2D[] tufts = new Collider2D[6], coats = new Collider2D[5];
+        for (int i = 0; i < 6; i++)
+        {
+            SpriteRenderer tuft = Sprite((i + 1).ToString(), view.messy_hair, new Vector3(-125 + 50 * i, 60), 40);
+            tuft.color = new Color(1, 1, 1, 0);
+            tufts[i] = tuft.GetComponent<Collider2D>();
+            if (i == 5)
+                break;
+            SpriteRenderer coat = Sprite((i + 1).ToString(), patches, new Vector3(-120 + 60 * i, -60), 50);
+            coat.color = new Color(1, 1, 1, 0);
+            coats[i] = coat.GetComponent<Collider2D>();
+        }
+        view.hair_hou = Sprite("hair_hou", model, head, 300);
+        Transform path = Make("path", view.hair_hou.transform, new Vector3(0, 80)).transform;
+        for (int i = 0; i < 3; i++)
+            Make("point" + i, path, new Vector3(-100 + 100 * i, -60));
+        view.hair_qian = Sprite("hair_qian", model, head);
+        view.headWear = Sprite("headWear", model, new Vector3(0, 330));
+        view.hair_hou.gameObject.SetActive(false);
+        view.hair_qian.gameObject.SetActive(false);
+        view.headWear.gameObject.SetActive(false);
+
+        PageView pageView = Add<PageView>("Pages", canvas);
+        pageView.onPageChanged.AddListener(view.onChangePage);
+        Transform[] page = new Transform[6];
+        for (int i = 0; i < 6; i++)
+            page[i] = Make("Page" + i, pageView.transform, Vector3.zero, typeof(RectTransform)).transform;
+        MenuController menu = manager.menuController = Menu(canvas, delegate { view.onNextClick(manager.menuController.nextBtn); pageView.NextPage(); }, null);
+        menu.doneBtn.transform.SetParent(page[5], false);
+        menu.doneBtn.transform.localPosition = new Vector3(300, -350);
+        menu.doneBtn.SetActive(true);
+
+        Image cap = null;
+        cap = IconButton("cap", page[0], new Vector3(-300, -350), delegate { view.onClickHufashu(cap); }).GetComponent<Image>();
+        Collider2D hair = view.dirty.GetComponent<Collider2D>();
+        CollisionTriggerTool shampoo = Tool("hand_xifasu", page[0], new Vector3(-150, -100), hair);
+        shampoo.onHover.AddListener(view.onHoverHairDirty);
+        CollisionTriggerTool conditioner = Tool("hand_hufasu", page[0], new Vector3(150, -100), coats);
+        conditioner.onHover.AddListener(view.onHoverHufasu);
+        conditioner.onEnd.AddListener(view.hand_hufasu_tool_end);
+        view.hand_xifasu = shampoo.gameObject;
+        view.hand_hufasu = conditioner.gameObject;
+        shampoo.transform.localScale = conditioner.transform.localScale = Vector3.zero;
+        view.xifasu = Sprite("xifasu", page[0], new Vector3(-250, 50)).gameObject;
+        view.hufasu = Sprite("hufasu", page[0], new Vector3(250, 50)).gameObject;
+        view.xifasu.SetActive(false);
+        view.hufasu.SetActive(false);
+        CollisionTriggerTool dryer = Tool("dryer", page[1], new Vector3(250, -150), hair);
+        dryer.onHover.AddListener(view.onHoverHairDryer);
+        CollisionTriggerTool comb = Tool("messyComb", page[2], new Vector3(250, -250), tufts);
+        comb.onHover.AddListener(view.onHoverMessyHair);
+        comb.GetComponent<UGUIDrag>().enabled = false;
+        view.messyHairComb = Image("messyHairComb", comb.transform, Vector3.zero);
+        view.messyHairComb.color = new Color(1, 1, 1, 0.5f);
+        view.progress = Image("progress", Make("progressBar", page[2], new Vector3(0, -420), typeof(RectTransform)).transform, Vector3.zero);
+        view.progress.fillAmount = 0f;
+        view.unableTools = new GameObject[] {
+            IconButton("wash", page[0], new Vector3(-300, -250), view.onHairWashClick).gameObject, cap.gameObject,
+            IconButton("shower", page[0], new Vector3(-300, -150), view.onShowerClick).gameObject, dryer.gameObject, comb.gameObject };
+
+        Button("styleBtn", page[3], new Vector3(-300, -250), view.onClickHairStyle);
+        Button("colorBtn", page[4], new Vector3(-300, -250), view.onClickHairColor);
+        CollisionTriggerTool colorComb = Tool("colorComb", Make("colorCombHome", page[4], new Vector3(250, -250), typeof(RectTransform)).transform, Vector3.zero, view.hair_hou.GetComponent<Collider2D>());
+        colorComb.onHover.AddListener(view.onHoverHairColorComb);
+        view._colorComb = (RectTransform)colorComb.transform;
+        view._colorCombColor = Image("combColor", colorComb.transform, Vector3.zero);
+        view._colorCombColor.gameObject.SetActive(false);
+
+        Button("headwearBtn", page[5], new Vector3(-300, -250), view.onClickHeadwear);
+        view.handTips = Image("handTips", page[5], new Vector3(0, -200)).gameObject;
+        view.handTips.SetActive(false);
+        view.perfumeParticles = new Particle2DSystem[3];
+        for (int i = 0; i < 3; i++)
+        {
+            int n = i;
+            SpriteDrag perfume = Image("Perfume_" + i, page[5], new Vector3(-100 + 100 * i, -350)).gameObject.AddComponent<SpriteDrag>();
+            perfume.OnBeginDragAction = delegate { view.onPerfumeStart(); };
+            perfume.OnEndDragAction = delegate { view.onPerfumeEnd(n); };
+            view.perfumeParticles[i] = Particle("perfumeParticle" + i, page[5]);
+        }
+
+        ui.sidebar = Make("sidebar", ui.transform, new Vector3(80, 400), typeof(RectTransform)).GetComponent<RectTransform>();
+        ui.m_sidebarContent = Make("sidebarContent", ui.sidebar, Vector3.zero, typeof(RectTransform)).GetComponent<RectTransform>();
+        ui.sidebar.gameObject.SetActive(false);
+        ui.m_iconsContent = Make("icons", canvas, new Vector3(-600, 0), typeof(RectTransform)).GetComponent<RectTransform>();
+        ui.headwearIcons = Make("headwearIcons", ui.m_iconsContent, Vector3.zero, typeof(RectTransform)).GetComponent<RectTransform>();
+        ui.headwearIcons.sizeDelta = new Vector2(100, 600);
+        for (int i = 0; i < 6; i++)
+        {
+            ToolIconButton icon = null;
+            icon = IconButton("Headwear_" + i, ui.headwearIcons, new Vector3(0, -100 * i), delegate { view.onChangeHeadwear((RectTransform)icon.transform); });
+        }
+        ui.headwearIcons.gameObject.SetActive(false);
     }
 
     /// <summary>The shop popup: buy, video and close buttons.</summary>
@@ -81,6 +195,14 @@ public static class Scenes
         Image image = Make(name, parent, pos, typeof(RectTransform), typeof(Image)).GetComponent<Image>();
         image.sprite = Resources.Load<Sprite>(name);
         return image;
+    }
+
+    /// <summary>An icon or tool button that the game can lock or disable.</summary>
+    static ToolIconButton IconButton(string name, Transform parent, Vector3 pos, UnityAction onClick)
+    {
+        ToolIconButton button = Image(name, parent, pos).gameObject.AddComponent<ToolIconButton>();
+        button.onClick.AddListener(onClick);
+        return button;
     }
 
     /// <summary>A UI tool dragged by UGUIDrag that reports the targets it passes over.</summary>

@@ -204,9 +204,7 @@ public class HairGameViewManager : BaseView
 		foreach (int cur in hufasuCnt) {
 			allCnt += cur;
 		}
-		// Precedence makes this 1 - (allCnt/70)*5, not 1 - allCnt/350. For example, 14 strokes
-		// give 1 - 1 = 0, so the bottle sprite is hidden long before the patches fill.
-		hufasu.GetComponent<SpriteRenderer> ().DOFade (1f - allCnt / maxCnt * hufasuCnt.Length, 0.1f);
+		hufasu.GetComponent<SpriteRenderer> ().DOFade (1f - allCnt / (maxCnt * hufasuCnt.Length), 0.1f);
 	}
 
 	public void hand_hufasu_tool_end(CollisionTriggerTool tool)
