@@ -104,7 +104,7 @@ public class RacePageManager : GamePageManager
         progress.transform.parent.gameObject.SetActive(false);
 
         // The finger hint starts only once the first plate has slid in, pointing from plate 0 to
-        // medals[2].
+        // medals[2]; the drag order that follows is plate 0, then 2, then 1.
         medalPlates[0].DOAnchorPosX(-130, 1f).OnComplete(() =>
         {
             finger.gameObject.SetActive(true);
