@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The start: loads the scene named in args (StoryPage when none) and drives the game from typed commands:
+/// The start: loads the scene named in args (StoryPage when none; "RacePage race" for the race round) and drives the game from typed commands:
 /// wait S, tap NAME, drag NAME TARGET, show [NAME].
 /// </summary>
 public static class Program
@@ -14,6 +14,9 @@ public static class Program
     public static void Main(string[] args)
     {
         Scenes.Register();
+        // "RacePage race" enters the race round, as map stage 5 leaves it.
+        if (args.Length > 1 && args[1] == "race")
+            GameDataManager.Instance.isPractice = false;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "StoryPage");
         string line;
         while ((line = Console.ReadLine()) != null)
