@@ -48,6 +48,24 @@ public abstract class GameTest
         Assert.True(Engine.Drag(Find(name), Find(target).transform.position, steps), "blocked");
     }
 
+    /// <summary>Runs frames until the named object is shown and gives the seconds it took.</summary>
+    protected static float Next(string name)
+    {
+        float t = 0;
+        while (!Shown(name))
+        {
+            Engine.Step(Engine.FrameTime);
+            t += Engine.FrameTime;
+        }
+        return t;
+    }
+
+    /// <summary>The clip that started last.</summary>
+    protected static string Last()
+    {
+        return AudioSource.played[AudioSource.played.Count - 1];
+    }
+
     protected static string Scene()
     {
         return SceneManager.GetActiveScene().name;

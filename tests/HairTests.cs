@@ -170,7 +170,7 @@ public class HairTests : GameTest
         Engine.Step(0.5f);
         Open("colorBtn");
         Tap("HairColor_3");
-        Assert.StartsWith("Hair/random/", AudioSource.played[AudioSource.played.Count - 1]);
+        Assert.StartsWith("Hair/random/", Last());
         Engine.Step(0.5f);
         Assert.Equal(Art + "comb_color/3.png", View()._colorCombColor.sprite.name);
         Assert.True(View()._colorComb.anchoredPosition.y > 0f);

@@ -15,11 +15,6 @@ public class PracticeTests : GameTest
         Assert.Equal(Pos(target), Pos("handTips"));
     }
 
-    static string Last()
-    {
-        return AudioSource.played[AudioSource.played.Count - 1];
-    }
-
     [Fact]
     public void DressShoesGlassesAndCombInTurnThenNextStartsThePracticeRace()
     {

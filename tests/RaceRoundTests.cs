@@ -20,28 +20,6 @@ public class RaceRoundTests : GameTest
         return RacePageManager.Instance.m_score;
     }
 
-    static string Last()
-    {
-        return AudioSource.played[AudioSource.played.Count - 1];
-    }
-
-    static string State()
-    {
-        return Find("player").GetComponent<Animator>().currentState;
-    }
-
-    /// <summary>Runs frames until the named button is shown and gives the seconds it took.</summary>
-    static float Next(string name)
-    {
-        float t = 0;
-        while (!Shown(name))
-        {
-            Engine.Step(Engine.FrameTime);
-            t += Engine.FrameTime;
-        }
-        return t;
-    }
-
     /// <summary>Starts the race and runs it to its end, tapping play buttons late and press buttons as asked.</summary>
     static void Race(bool play, bool press)
     {
@@ -91,7 +69,7 @@ public class RaceRoundTests : GameTest
         Tap("PlayButton(Clone)");
         Assert.Equal("ingame/good", Last());
         Assert.Equal(1, Score());
-        Assert.Equal("zhan-dakabu", State());
+        Assert.Equal("zhan-dakabu", RaceTests.State());
         Engine.Step(1f);
         Assert.False(Shown("PlayButton(Clone)"));
         Assert.InRange(Next("PlayButton(Clone)"), 3.9f, 4.2f);
@@ -107,7 +85,7 @@ public class RaceRoundTests : GameTest
         Tap("PressButton(Clone)");
         Assert.Equal(29, Score());
         Engine.Step(2f);
-        Assert.Equal(press.GetComponent<PressButtonController>().currentType.ToString(), State());
+        Assert.Equal(press.GetComponent<PressButtonController>().currentType.ToString(), RaceTests.State());
         Engine.Step(1.1f);
         Assert.True(press == null);
 
@@ -154,7 +132,7 @@ public class RaceRoundTests : GameTest
         Load("RacePage");
         Engine.Step(0.5f);
         Race(false, true);
-        Assert.Equal("end", State());
+        Assert.Equal("end", RaceTests.State());
         Engine.Step(1.2f);
         Assert.Equal("ingame/audience_cheer", Last());
         Assert.Equal(2, RacePageManager.Instance.m_rankIndex);

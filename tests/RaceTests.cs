@@ -19,12 +19,7 @@ public class RaceTests : GameTest
         return Find("progressTxt").GetComponent<Text>().text;
     }
 
-    static string Last()
-    {
-        return AudioSource.played[AudioSource.played.Count - 1];
-    }
-
-    static string State()
+    internal static string State()
     {
         return Find("player").GetComponent<Animator>().currentState;
     }
@@ -60,8 +55,7 @@ public class RaceTests : GameTest
         Tap("Start");
         Engine.Step(0.1f);
         Assert.False(Shown("tips"));
-        while (!Shown("PracticeButton(Clone)"))
-            Engine.Step(Engine.FrameTime);
+        Next("PracticeButton(Clone)");
         Vector3 start = Find("PracticeButton(Clone)").transform.position;
         Assert.Equal(100f, start.y);
         Assert.InRange(start.x, -284f, 283f);

@@ -11,12 +11,12 @@ public class StoryTests : GameTest
         Assert.Equal(new[] { "Story/1" }, AudioSource.played);
         Engine.Step(6f);
         Assert.False(Shown("Page1"));
-        Assert.Equal("Story/2", AudioSource.played[AudioSource.played.Count - 1]);
+        Assert.Equal("Story/2", Last());
         Engine.Step(11f);
         Assert.False(Shown("Page2"));
-        Assert.Equal("Story/3", AudioSource.played[AudioSource.played.Count - 1]);
+        Assert.Equal("Story/3", Last());
         Engine.Step(8f);
-        Assert.Equal("Story/4", AudioSource.played[AudioSource.played.Count - 1]);
+        Assert.Equal("Story/4", Last());
         Assert.Equal("StoryPage", Scene());
         Engine.Step(7f);
         Assert.Equal("MapPage", Scene());
@@ -35,6 +35,6 @@ public class StoryTests : GameTest
         Assert.True(Shown("Page2"));
         Engine.Step(1f);
         Assert.False(Shown("Page2"));
-        Assert.Equal("Story/3", AudioSource.played[AudioSource.played.Count - 1]);
+        Assert.Equal("Story/3", Last());
     }
 }
