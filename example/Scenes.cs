@@ -281,8 +281,8 @@ public static class Scenes
         manager.menuController = Menu(canvas, manager.enterPracticeScene, null);
     }
 
-    /// <summary>The face with its paint areas (each with a guide under a child), eight pages of toolboxes holding the
-    /// paint tools and the product buttons and tools, and the sidebar docked at the right edge.</summary>
+    /// <summary>The face with its paint areas (each with a guide under a child) and its product areas, eight pages of
+    /// toolboxes holding the paint tools and the product buttons and tools, and the sidebar docked at the right edge.</summary>
     static void BuildMakeupPage()
     {
         Transform canvas = Canvas();
@@ -333,6 +333,14 @@ public static class Scenes
             }
         }
 
+        string[] parts = { "eyebrow", "eyeliner", "eyelash", "eyeshadow", "blusher", "lips" };
+        SpriteRenderer[] paints = new SpriteRenderer[6];
+        for (int i = 0; i < 6; i++)
+        {
+            paints[i] = Sprite(parts[i], face.transform, new Vector3(200, 260 - 40 * i), 40);
+            paints[i].color = new Color(1, 1, 1, 0);
+        }
+
         string[] products = { "Eyes", "Eyebrow", "Eyeliner", "Eyelash", "Eyeshadow", "Blusher", "Lipstick", "MutiLipstick" };
         int[] pageOf = { 3, 3, 4, 4, 5, 6, 7, 7 };
         UnityAction[] shows = { ui.showEyeSidebar, ui.showEyebrowSidebar, ui.showEyelinerSidebar, ui.showEyelashSidebasr, ui.showEyeshadowSidebar, ui.showBlusherSidebar, ui.showLipstickerSidebar, ui.showMutiLipstickerSidebar };
@@ -346,6 +354,8 @@ public static class Scenes
                 continue;
             tools[i] = (RectTransform)Make(products[i] + "Tool", box, new Vector3(-160 + 75 * box.childCount, 0), typeof(RectTransform), typeof(MakeupTool)).transform;
             Image("icon", tools[i], Vector3.zero);
+            tools[i].gameObject.AddComponent<UGUIDrag>();
+            tools[i].GetComponent<MakeupTool>().area = paints[Math.Min(i - 1, 5)];
         }
         Button("DiyBtn", view.toolboxs[5], new Vector3(-10, 0), delegate { ui.onShowDiyEyeshadow((RectTransform)canvas); });
         view.eyebrowTool = tools[1].GetComponent<MakeupTool>();

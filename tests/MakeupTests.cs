@@ -179,4 +179,40 @@ public class MakeupTests : GameTest
         foreach (ToolIconButton icon in UI.m_iconsContent.GetComponentsInChildren<ToolIconButton>(true))
             Assert.False(icon.isLock, icon.name);
     }
+
+    [Fact]
+    public void ProductToolPaintsThePickedProductOnItsAreaAndALaterPickPaintsOver()
+    {
+        Load("MakeupPage");
+        NextPages(3);
+        Tap("EyebrowBtn");
+        Engine.Step(1.8f);
+        Tap("Eyebrow_2");
+        Engine.Step(0.1f);
+        SpriteRenderer brow = Find("Makeup/eyebrow").GetComponent<SpriteRenderer>();
+        Stroke("EyebrowTool", "Makeup/eyebrow");
+        Assert.Equal(Art + "eyebrow/2.png", brow.sprite.texture.name);
+        Assert.Equal(0.1f, brow.color.a, 3);
+        Stroke("EyebrowTool", "Makeup/eyebrow");
+        Assert.Equal(0.2f, brow.color.a, 3);
+        Stroke("EyebrowTool", "Dock");
+        Assert.Equal(0.2f, brow.color.a, 3);
+
+        Tap("Eyebrow_3");
+        Engine.Step(0.1f);
+        for (int i = 0; i < 9; i++)
+            Stroke("EyebrowTool", "Makeup/eyebrow");
+        Assert.Equal(Art + "eyebrow/3.png", brow.sprite.texture.name);
+        Assert.Equal(1f, brow.color.a, 3);
+    }
+
+    [Fact]
+    public void StrokeBeforeAnyProductIsPickedPaintsNothing()
+    {
+        Load("MakeupPage");
+        NextPages(6);
+        Stroke("BlusherTool", "Makeup/blusher");
+        Assert.Equal("blusher", Find("Makeup/blusher").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(0f, Alpha("Makeup/blusher"));
+    }
 }

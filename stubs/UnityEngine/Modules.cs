@@ -12,11 +12,17 @@ namespace UnityEngine
     public class Texture2D : Object
     {
         public FilterMode filterMode = FilterMode.Bilinear;
+        public int width = 1, height = 1;
     }
 
     public class Sprite : Object
     {
         public Texture2D texture;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { name = texture.name, texture = texture };
+        }
     }
 
     public class Material : Object
