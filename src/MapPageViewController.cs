@@ -56,8 +56,8 @@ public class MapPageViewController : MonoBehaviour
     {
         IapPopUp popup = BasePopUp.Show<IapPopUp>("MiniIapPopup");
         popup.shopType = IapPopUp.IapShopType.Full_Level;
-        // currentId is stage minus one, so this key is "MapLevel_" + stage.
-        popup.SetVideoUnlockCallback(vedioKey+(currentId+1),unlock);
+        // currentId is stage minus one, so this key is "MapLevel_" + (stage - 1), the key unlock saves.
+        popup.SetVideoUnlockCallback(vedioKey+currentId,unlock);
         popup.onCloseEvent.AddListener(() =>
         {
         });

@@ -107,7 +107,7 @@ public class MapTests : GameTest
         Tap("Video");
         Engine.Step(1f);
         Assert.True(Shown("lock3"));
-        Assert.Contains("[video] MapLevel_3", output.ToString());
+        Assert.Contains("[video] MapLevel_2", output.ToString());
 
         PluginManager.Instance.videoAnswer = true;
         Tap("3");
