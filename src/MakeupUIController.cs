@@ -196,11 +196,11 @@ public class MakeupUIController : MonoBehaviour
     {
         float x = tool.anchoredPosition.x;
         float y = tool.anchoredPosition.y;
-        // Only one tracked jump runs at a time. Killing it leaves the tool where it stopped, which
-        // is why callers reset the position first.
+        // Only one tracked jump runs at a time. Killing it completes it, so the tool it moved lands
+        // back home.
         if (jumpSeq != null)
         {
-            jumpSeq.Kill();
+            jumpSeq.Kill(true);
         }
         jumpSeq = tool.DOJumpAnchorPos(new Vector2(x, y), 80f, 2, 1.0f);
     }

@@ -175,9 +175,9 @@ public class MakeupViewManager : BaseView
 
 			}
 
-			// The bar can only pass 0.98 once every area is nearly cleared, and the effect then
-			// plays again on each later hover while any area is still below 70.
-			if (progree > 0.98f)
+			// The bar can only pass 0.98 once every area is nearly cleared; the effect plays on the
+			// hover that takes it past.
+			if (progree > 0.98f && (cnts - 3) / max <= 0.98f)
 			{
 				//success
 				AudioManager.Instance.PlaySoundEffect("UI/shiny");
@@ -272,7 +272,7 @@ public class MakeupViewManager : BaseView
 
 			}
 
-			if (progree > 0.98f)
+			if (progree > 0.98f && (cnts - 3) / max <= 0.98f)
 			{
 				//success
 				AudioManager.Instance.PlaySoundEffect("UI/shiny");
@@ -367,7 +367,7 @@ public class MakeupViewManager : BaseView
 
 			}
 
-			if (progree > 0.98f)
+			if (progree > 0.98f && (cnts - 3) / max <= 0.98f)
 			{
 				//success
 				AudioManager.Instance.PlaySoundEffect("UI/shiny");
