@@ -209,7 +209,7 @@ public class RacePageManager : GamePageManager
 
     float _totalRaceTime = 0;
 
-    float _maxParticleTime = 120;
+    float _maxPracticeTime = 120;
 
     float _maxRaceTime = 120;
 
@@ -321,7 +321,7 @@ public class RacePageManager : GamePageManager
         _totalPracticeTime += deltaTime;
 
         // When the 120 s practice time runs out, 9 or more of 15 hits counts as success.
-        if (_totalPracticeTime > _maxParticleTime)
+        if (_totalPracticeTime > _maxPracticeTime)
         {
             StopGame();
             if (practiceCnt >= 9)
@@ -335,7 +335,7 @@ public class RacePageManager : GamePageManager
             return false;
         }
         progress.transform.parent.gameObject.SetActive(true);
-        float perNum = _totalPracticeTime / _maxParticleTime;
+        float perNum = _totalPracticeTime / _maxPracticeTime;
         progress.DOKill();
         progress.DOFillAmount(perNum, 0.1f);
         if (!isCanAddPBtn)
@@ -354,40 +354,40 @@ public class RacePageManager : GamePageManager
 
         // Random x from 100 to 667 shifted by 384, giving roughly -284 to 283 around the canvas
         // centre.
-        float xx = UnityEngine.Random.Range((int)100, (int)668) - 384f;
+        float x = UnityEngine.Random.Range((int)100, (int)668) - 384f;
 
         var childRect = childTrans as RectTransform;
-        childRect.anchoredPosition = new Vector2(xx, 100);
+        childRect.anchoredPosition = new Vector2(x, 100);
         childRect.SetAsFirstSibling();
         setCanAddPBtn(false);
     }
 
-    Vector2[] girdPos = { Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero };
+    Vector2[] gridPos = { Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero };
 
-    bool[] isGirdAdded = new bool[9];
+    bool[] isGridAdded = new bool[9];
 
     /// <summary>
     /// Splits a 568 by 824 area into 3 by 3 cells and stores each cell centre, offset by 384 and
     /// 512 to centre on the canvas plus a 100 margin. Example: index 0 gives about (94.7, -274.7).
     /// </summary>
-    void initRaceButtonGird()
+    void initRaceButtonGrid()
     {
         for (int i = 0; i < 9; i++)
         {
-            int key1 = (int)(i / 3);
-            int key2 = i % 3;
+            int row = (int)(i / 3);
+            int col = i % 3;
             float sHeight = 824;
             float sWidth = 568;
 
             float itemHeight = sHeight / 3F;
             float itemWidth = sWidth / 3F;
-            girdPos[i] = new Vector3(itemWidth / 2 + itemWidth * key2 - 384 + 100, itemHeight / 2 + itemHeight * key1 - 512 + 100, 0);
+            gridPos[i] = new Vector3(itemWidth / 2 + itemWidth * col - 384 + 100, itemHeight / 2 + itemHeight * row - 512 + 100, 0);
         }
     }
 
-    void printGird()
+    void printGrid()
     {
-        foreach (Vector2 p in girdPos)
+        foreach (Vector2 p in gridPos)
         {
             print(p);
         }
@@ -397,13 +397,13 @@ public class RacePageManager : GamePageManager
     /// Normal buttons may take any free cell; press buttons only the middle column, indexes 1, 4
     /// and 7. The retry loop never ends if every candidate cell is flagged.
     /// </summary>
-    Vector3 getPosForGird(bool isNormal)
+    Vector3 getPosForGrid(bool isNormal)
     {
         int key = 0;
         if (isNormal)
         {
             key = UnityEngine.Random.Range(0, 9);
-            while (isGirdAdded[key])
+            while (isGridAdded[key])
             {
                 key = UnityEngine.Random.Range(0, 9);
             }
@@ -411,7 +411,7 @@ public class RacePageManager : GamePageManager
         else
         {
             key = UnityEngine.Random.Range(0, 3);
-            while (isGirdAdded[key * 3 + 1])
+            while (isGridAdded[key * 3 + 1])
             {
                 key = UnityEngine.Random.Range(0, 3);
             }
@@ -419,7 +419,7 @@ public class RacePageManager : GamePageManager
             print("is not normal button index :" + key);
         }
 
-        return girdPos[key];
+        return gridPos[key];
     }
 
 
@@ -433,7 +433,7 @@ public class RacePageManager : GamePageManager
             childTrans.transform.localScale = 1f * Vector3.one;
 
             var childRect = childTrans as RectTransform;
-            childRect.anchoredPosition = getPosForGird(true);
+            childRect.anchoredPosition = getPosForGrid(true);
             float angle = UnityEngine.Random.Range(0f, 360f);
 
             childRect.transform.GetChild(0).DORotate( new Vector3(0, 0, angle), 0 );
@@ -454,7 +454,7 @@ public class RacePageManager : GamePageManager
             childTrans.SetParent(parentGO.transform);
             childTrans.transform.localScale = 1f * Vector3.one;
 
-            childTrans.GetComponent<RectTransform>().anchoredPosition = getPosForGird(false);
+            childTrans.GetComponent<RectTransform>().anchoredPosition = getPosForGrid(false);
             m_totalScore += 25;
 
             childTrans.SetAsFirstSibling();
@@ -492,8 +492,8 @@ public class RacePageManager : GamePageManager
 
     protected override void Init()
     {
-        initRaceButtonGird();
-        printGird();
+        initRaceButtonGrid();
+        printGrid();
     }
 
     protected override void Awake()
@@ -554,27 +554,27 @@ public class RacePageManager : GamePageManager
             // Saved dress paths default to "1" when missing, headwear to "0"; int.Parse throws if
             // a stored path is not a plain integer.
             GameDataManager.Instance.printSaveDatas();
-            string idx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.top).path;
-            string iidx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.skirt).path;
-            string iiidx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.shoe).path;
-            string iiiidx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.glove).path;
-            string iiiiidx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.headwear).path;
-            print(" !!!!!!!!!!!!!!!!!! +++++ top idx :" + idx + " key :" + GameDataManager.Instance.m_dresssKey[0]);
-            print(" !!!!!!!!!!!!!!!!!! +++++ skirt idx :" + iidx + " key : " + GameDataManager.Instance.m_dresssKey[1]);
-            idx = idx == null ? "1" : idx;
-            iidx = iidx == null ? "1" : iidx;
-            iiidx = iiidx == null ? "1" : iiidx;
-            iiiidx = iiiidx == null ? "1" : iiiidx;
-            iiiiidx = iiiiidx == null ? "0" : iiiiidx;
-            print(" !!!!!!!!!!!!!!!!!! +++++ top idx :" + idx);
-            print(" !!!!!!!!!!!!!!!!!! +++++ skirt idx :" + iidx);
+            string topIdx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.top).path;
+            string skirtIdx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.skirt).path;
+            string shoeIdx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.shoe).path;
+            string gloveIdx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.glove).path;
+            string headwearIdx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.headwear).path;
+            print(" !!!!!!!!!!!!!!!!!! +++++ top idx :" + topIdx + " key :" + GameDataManager.Instance.m_dressKey[0]);
+            print(" !!!!!!!!!!!!!!!!!! +++++ skirt idx :" + skirtIdx + " key : " + GameDataManager.Instance.m_dressKey[1]);
+            topIdx = topIdx == null ? "1" : topIdx;
+            skirtIdx = skirtIdx == null ? "1" : skirtIdx;
+            shoeIdx = shoeIdx == null ? "1" : shoeIdx;
+            gloveIdx = gloveIdx == null ? "1" : gloveIdx;
+            headwearIdx = headwearIdx == null ? "0" : headwearIdx;
+            print(" !!!!!!!!!!!!!!!!!! +++++ top idx :" + topIdx);
+            print(" !!!!!!!!!!!!!!!!!! +++++ skirt idx :" + skirtIdx);
 
             Armature player = this.player.player;
-            GameDataManager.Instance.changeTop(player, int.Parse(idx));
-            GameDataManager.Instance.changeSkirt(player, int.Parse(iidx));
-            GameDataManager.Instance.changeShoe(player, int.Parse(iiidx));
-            GameDataManager.Instance.changeSock(player, int.Parse(iiiidx));
-            GameDataManager.Instance.changeHeadwear(player, int.Parse(iiiiidx));
+            GameDataManager.Instance.changeTop(player, int.Parse(topIdx));
+            GameDataManager.Instance.changeSkirt(player, int.Parse(skirtIdx));
+            GameDataManager.Instance.changeShoe(player, int.Parse(shoeIdx));
+            GameDataManager.Instance.changeSock(player, int.Parse(gloveIdx));
+            GameDataManager.Instance.changeHeadwear(player, int.Parse(headwearIdx));
 
             string hstr = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.hair).path;
             if (hstr != null)
@@ -582,10 +582,10 @@ public class RacePageManager : GamePageManager
                 // The hair index is the file name between the last '/' and the last '.', e.g.
                 // ".../hair/12.png" gives 12; a path without both characters makes Substring or
                 // int.Parse throw.
-                int v3 = hstr.LastIndexOf("/");
-                int v4 = hstr.LastIndexOf(".");
-                int v5 = int.Parse(hstr.Substring(v3 + 1, v4 - v3 - 1));
-                string pathHair = "Assets/Game/Scenes/Dressup/Sprites/hair/hair/" + v5 + ".png";
+                int slashIdx = hstr.LastIndexOf("/");
+                int dotIdx = hstr.LastIndexOf(".");
+                int hairIdx = int.Parse(hstr.Substring(slashIdx + 1, dotIdx - slashIdx - 1));
+                string pathHair = "Assets/Game/Scenes/Dressup/Sprites/hair/hair/" + hairIdx + ".png";
                 print(pathHair);
 
                 StartCoroutine(AssetKit.LoadTextureAsync(pathHair, t =>
@@ -596,10 +596,10 @@ public class RacePageManager : GamePageManager
             hstr = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.hair_f).path;
             if (hstr != null)
             {
-                int v3 = hstr.LastIndexOf("/");
-                int v4 = hstr.LastIndexOf(".");
-                int v5 = int.Parse(hstr.Substring(v3 + 1, v4 - v3 - 1));
-                string pathHair = "Assets/Game/Scenes/Dressup/Sprites/hair/hair_f/" + v5 + ".png";
+                int slashIdx = hstr.LastIndexOf("/");
+                int dotIdx = hstr.LastIndexOf(".");
+                int hairIdx = int.Parse(hstr.Substring(slashIdx + 1, dotIdx - slashIdx - 1));
+                string pathHair = "Assets/Game/Scenes/Dressup/Sprites/hair/hair_f/" + hairIdx + ".png";
                 print(pathHair);
 
                 StartCoroutine(AssetKit.LoadTextureAsync(pathHair, t =>
