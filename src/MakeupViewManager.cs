@@ -46,7 +46,7 @@ public class MakeupViewManager : BaseView
 	bool[] highlineSucs = new bool[5];
 	int[] highlinebiCnts = new int[5];
 
-	public void onPageChange (UnityEngine.UI.PageView page)
+	public void onPageChange (PageView page)
 	{
 		// Assumes toolboxs has at least 8 entries; null slots are skipped.
 		for (int i = 0; i < 8; i++)
@@ -109,7 +109,7 @@ public class MakeupViewManager : BaseView
 			progree = cnts / max;
 
 			m_progressBg.SetActive(true);
-			var bg = m_progressBg.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>();
+			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
 			// Very small values are set instantly instead of tweened.
 			if (progree > 0.01f)
@@ -162,7 +162,7 @@ public class MakeupViewManager : BaseView
 			progree = cnts / max;
 
 			m_progressBg.SetActive(true);
-			var bg = m_progressBg.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>();
+			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
 			if (progree > 0.01f)
 			{
@@ -211,7 +211,7 @@ public class MakeupViewManager : BaseView
 			progree = cnts / max;
 
 			m_progressBg.SetActive(true);
-			var bg = m_progressBg.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>();
+			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
 			if (progree > 0.01f)
 			{
@@ -259,7 +259,7 @@ public class MakeupViewManager : BaseView
 			progree = cnts / max;
 
 			m_progressBg.SetActive(true);
-			var bg = m_progressBg.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>();
+			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
 			if (progree > 0.01f)
 			{
@@ -306,7 +306,7 @@ public class MakeupViewManager : BaseView
 			progree = cnts / max;
 
 			m_progressBg.SetActive(true);
-			var bg = m_progressBg.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>();
+			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
 			if (progree > 0.01f)
 			{
@@ -354,7 +354,7 @@ public class MakeupViewManager : BaseView
 			progree = cnts / max;
 
 			m_progressBg.SetActive(true);
-			var bg = m_progressBg.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>();
+			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
 			if (progree > 0.01f)
 			{

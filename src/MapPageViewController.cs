@@ -141,7 +141,7 @@ public class MapPageViewController : MonoBehaviour
             // Blocks further taps until the scene loads.
             isGoScene = true;
 
-            moveToCenter(tf.transform);
+            moveToCenter(tf);
         }
         else
         {
@@ -156,8 +156,8 @@ public class MapPageViewController : MonoBehaviour
         container.DOScale(1.3f, 1f);
 
         // The target offset is scaled by 1.3 to match the zoom.
-        float x = -pos.transform.position.x * 1.3f;
-        float y = -pos.transform.position.y * 1.3f;
+        float x = -pos.position.x * 1.3f;
+        float y = -pos.position.y * 1.3f;
 
         float maxX = 0;
         float maxY = 1.52f;

@@ -227,7 +227,7 @@ public class RacePageManager : GamePageManager
         _raceTime = 0;
         isCanAddPBtn = true;
         practiceCnt = 0;
-        progressTxt.text = "0 / 15";
+        progressTxt.text = "0 / " + _maxPraCnt;
     }
 
     float _practiceTime = 0;
@@ -350,11 +350,11 @@ public class RacePageManager : GamePageManager
         var childTrans = Instantiate(Resources.Load<Transform>("PracticeButton"));
         var parentGO = GameObject.FindGameObjectWithTag("Canvas");
         childTrans.SetParent(parentGO.transform);
-        childTrans.transform.localScale = 1.2f * Vector3.one;
+        childTrans.localScale = 1.2f * Vector3.one;
 
         // Random x from 100 to 667 shifted by 384, giving roughly -284 to 283 around the canvas
         // centre.
-        float x = UnityEngine.Random.Range((int)100, (int)668) - 384f;
+        float x = UnityEngine.Random.Range(100, 668) - 384f;
 
         var childRect = childTrans as RectTransform;
         childRect.anchoredPosition = new Vector2(x, 100);
@@ -374,7 +374,7 @@ public class RacePageManager : GamePageManager
     {
         for (int i = 0; i < 9; i++)
         {
-            int row = (int)(i / 3);
+            int row = i / 3;
             int col = i % 3;
             float sHeight = 824;
             float sWidth = 568;
@@ -430,13 +430,13 @@ public class RacePageManager : GamePageManager
             var childTrans = Instantiate(Resources.Load<Transform>("PlayButton"));
             var parentGO = GameObject.FindGameObjectWithTag("Canvas");
             childTrans.SetParent(parentGO.transform);
-            childTrans.transform.localScale = 1f * Vector3.one;
+            childTrans.localScale = 1f * Vector3.one;
 
             var childRect = childTrans as RectTransform;
             childRect.anchoredPosition = getPosForGrid(true);
             float angle = UnityEngine.Random.Range(0f, 360f);
 
-            childRect.transform.GetChild(0).DORotate( new Vector3(0, 0, angle), 0 );
+            childRect.GetChild(0).DORotate( new Vector3(0, 0, angle), 0 );
 
             // Each spawned button adds its full value to the total, 5 for a normal one and 25 for
             // a press one, so StartCount compares the score with what was offered.
@@ -449,10 +449,10 @@ public class RacePageManager : GamePageManager
             var childTrans = Instantiate(Resources.Load<Transform>("PressButton"));
             var parentGO = GameObject.FindGameObjectWithTag("Canvas");
 
-            int type = UnityEngine.Random.Range((int)1, (int)5);
+            int type = UnityEngine.Random.Range(1, 5);
             childTrans.GetComponent<PressButtonController>().currentType = type;
             childTrans.SetParent(parentGO.transform);
-            childTrans.transform.localScale = 1f * Vector3.one;
+            childTrans.localScale = 1f * Vector3.one;
 
             childTrans.GetComponent<RectTransform>().anchoredPosition = getPosForGrid(false);
             m_totalScore += 25;

@@ -81,7 +81,7 @@ public class RankPopup : BasePopUp {
 		rtCurRank.DOAnchorPosY(endY, 0f).OnComplete(() =>
         {
             float moveTime = 0.5f;
-            Sequence seq = DG.Tweening.DOTween.Sequence();
+            Sequence seq = DOTween.Sequence();
             // Each step moves the player's row up one slot and the displaced row down to its own
             // place, with a 0.5 s pause between steps. currentRank must be at least 1 or ranks[-1]
             // is read.
