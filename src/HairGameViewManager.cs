@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 
 /// <summary>
 /// Drives each step of the hair salon view: washing, conditioning, drying, combing, style and
-/// colour choice, headwear and perfume. Once a style is applied, isRepleaceHairStyle locks the
+/// colour choice, headwear and perfume. Once a style is applied, isReplaceHairStyle locks the
 /// wash, dry and comb handlers.
 /// </summary>
 public class HairGameViewManager : BaseView
@@ -42,7 +42,7 @@ public class HairGameViewManager : BaseView
 	private int _chooseStyle = 0,_colorIndex=1;
 	private bool _styleSuc = false, isPlayHairSound = false;
 	private int hairStyleCnt = 0;
-	private bool isRepleaceHairStyle = false;
+	private bool isReplaceHairStyle = false;
 	private bool isColorComb = false;
 	public Particle2DSystem[] perfumeParticles;
 
@@ -78,7 +78,7 @@ public class HairGameViewManager : BaseView
 		{
 			// Resets the dirt sprites to the first child only while no style has been applied, so
 			// a chosen style is not covered again.
-			if (!isRepleaceHairStyle) {
+			if (!isReplaceHairStyle) {
 				for (int k = 0; k < 3; k++) {
 					SpriteRenderer tSprite = dirty.transform.GetChild (k).GetComponent<SpriteRenderer> ();
 					tSprite.enabled = k == 0;
@@ -113,7 +113,7 @@ public class HairGameViewManager : BaseView
 
 	public void onHairWashClick()
 	{
-		if (isRepleaceHairStyle)
+		if (isReplaceHairStyle)
 			return;
 		hand_xifasu.transform.DOScale (1f, 0.5f);
 		hand_hufasu.transform.DOScale (0f, 0.5f);
@@ -124,7 +124,7 @@ public class HairGameViewManager : BaseView
 
 	public void onHoverHairDirty(CollisionTriggerTool tool)
 	{
-		if (isRepleaceHairStyle)
+		if (isReplaceHairStyle)
 			return;
 		print (tool.currentCollider.name);
 		// Each stroke fades the touched dirt by 1/70; after 70 strokes the sprite is fully
@@ -166,7 +166,7 @@ public class HairGameViewManager : BaseView
 
 	public void onClickHufashu(Image gaizi)
 	{
-		if (isRepleaceHairStyle)
+		if (isReplaceHairStyle)
 			return;
 		hand_hufasu.transform.DOScale (1f, 0.5f);
 		hand_xifasu.transform.DOScale (0f, 0.5f);
@@ -226,7 +226,7 @@ public class HairGameViewManager : BaseView
 
 	public void onHoverHairDryer(CollisionTriggerTool tool)
 	{
-		if (isRepleaceHairStyle)
+		if (isReplaceHairStyle)
 			return;
 		// Only dries hair that was wetted. Once dry, the messy-hair layer fades in and the comb
 		// becomes draggable, which opens the combing step.
@@ -261,7 +261,7 @@ public class HairGameViewManager : BaseView
 
 	public void onHoverMessyHair(CollisionTriggerTool tool)
 	{
-		if (isRepleaceHairStyle)
+		if (isReplaceHairStyle)
 			return;
 		int index = int.Parse (tool.currentCollider.name) - 1;
 		// A tuft clears after 35 strokes and is switched off on the next one. The progress bar
@@ -328,7 +328,7 @@ public class HairGameViewManager : BaseView
 			// The lock and the disabled tools only take effect when the async load completes, so
 			// the wash and comb handlers stay live until then.
 			GameDataManager.Instance.setValueByKey(GameDataManager.SaveKey.hair, path, true);
-			isRepleaceHairStyle = true;
+			isReplaceHairStyle = true;
 			HairPageManager.Instance.quanpingsmallParticle.Play();
 			AudioManager.Instance.PlaySoundEffect("UI/shiny");
 			foreach(GameObject obj in unableTools)
@@ -391,7 +391,7 @@ public class HairGameViewManager : BaseView
 					StartCoroutine(WFrame.AssetKit.LoadSpriteAsync(path, delegate(Sprite spt) {
 						hair_hou.sprite = spt;
 						GameDataManager.Instance.setValueByKey(GameDataManager.SaveKey.hair, path, true);
-						isRepleaceHairStyle = true;
+						isReplaceHairStyle = true;
 						HairPageManager.Instance.popupParticle.Play();
 						AudioManager.Instance.PlaySoundEffect("UI/shiny");
 					}));

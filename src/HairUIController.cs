@@ -10,7 +10,7 @@ public class HairUIController : MonoBehaviour {
 	public RectTransform sidebar;
 	public RectTransform m_sidebarContent, m_iconsContent;
 
-	private RectTransform hairStyleIcons,hairColirIcons;
+	private RectTransform hairStyleIcons,hairColorIcons;
 	public RectTransform headwearIcons;
 
 	void Start () 
@@ -23,10 +23,10 @@ public class HairUIController : MonoBehaviour {
             });
 		hairStyleIcons.gameObject.SetActive (false);
 
-		hairColirIcons = GamePageManager.gamePageInstance.CreateIcons (m_iconsContent, "colorIcons", true, 1, 6, "Icons/hairColor/", "HairColor_", delegate(RectTransform rt) {
+		hairColorIcons = GamePageManager.gamePageInstance.CreateIcons (m_iconsContent, "colorIcons", true, 1, 6, "Icons/hairColor/", "HairColor_", delegate(RectTransform rt) {
 			HairPageManager.Instance.gameViewController.onClickHairColorItem(rt);
 		});
-		hairColirIcons.gameObject.SetActive (false);
+		hairColorIcons.gameObject.SetActive (false);
 	}
 
 	/// <summary>
@@ -89,7 +89,7 @@ public class HairUIController : MonoBehaviour {
 
 	public void showHairColor()
 	{
-		showSidebar (hairColirIcons);
+		showSidebar (hairColorIcons);
 	}
 
 	public void showHeadwearIcon()
@@ -102,7 +102,7 @@ public class HairUIController : MonoBehaviour {
 	/// </summary>
 	public void unlockAllItem()
 	{
-		foreach (ToolIconButton button in hairColirIcons.GetComponentsInChildren<ToolIconButton>()) {
+		foreach (ToolIconButton button in hairColorIcons.GetComponentsInChildren<ToolIconButton>()) {
 			button.Unlock (true);
 		}
 

@@ -61,20 +61,20 @@ public class MakeupViewManager : BaseView
 					tf.localPosition = toolBoxPos[i];
 			}
 		}
-		int currenIdx = page.currentPage;
-		RectTransform currentTool = toolboxs[currenIdx];
+		int currentIdx = page.currentPage;
+		RectTransform currentTool = toolboxs[currentIdx];
 		if (currentTool == null)
 		{
 			return;
 		}
 
-		Vector3 pos = toolBoxPos[currenIdx];
+		Vector3 pos = toolBoxPos[currentIdx];
 		// First visit to this page: record where the toolbox sits before any tween moves it.
 		if (pos == Vector3.zero)
 		{
-			toolBoxPos[currenIdx] = currentTool.localPosition;
+			toolBoxPos[currentIdx] = currentTool.localPosition;
 		}
-		currentTool.localPosition = toolBoxPos[currenIdx];
+		currentTool.localPosition = toolBoxPos[currentIdx];
 		MakeupPageManager.Instance.uiController.jumpTool(currentTool);
 
 	}
@@ -91,10 +91,10 @@ public class MakeupViewManager : BaseView
 		{
 			zexiaCnts[idx] += 3;
 			// Per-area alpha, e.g. 3 hovers give 9 / 70, about 0.13.
-			float progree = zexiaCnts[idx] / maxCnt;
+			float progress = zexiaCnts[idx] / maxCnt;
 			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
 			a.DOKill();
-			a.DOFade(progree, 0.1f);
+			a.DOFade(progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -106,20 +106,20 @@ public class MakeupViewManager : BaseView
 
 			// Bar shows the sum over all areas against 70 per area, e.g. counts 70 and 35 give 105
 			// / 140 = 0.75.
-			progree = cnts / max;
+			progress = cnts / max;
 
 			m_progressBg.SetActive(true);
 			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
 			// Very small values are set instantly instead of tweened.
-			if (progree > 0.01f)
+			if (progress > 0.01f)
 			{
-				bg.DOFillAmount(progree, 0.1f);
+				bg.DOFillAmount(progress, 0.1f);
 
 			}
 			else
 			{
-				bg.DOFillAmount(progree, 0);
+				bg.DOFillAmount(progress, 0);
 
 			}
 		}
@@ -146,10 +146,10 @@ public class MakeupViewManager : BaseView
 		if (zexiaSucs[idx] && zexiabiCnts[idx] < maxCnt)
 		{
 			zexiabiCnts[idx] += 3;
-			float progree = zexiabiCnts[idx] / maxCnt;
+			float progress = zexiabiCnts[idx] / maxCnt;
 			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
 			a.DOKill();
-			a.DOFade(1 - progree, 0.1f);
+			a.DOFade(1 - progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -159,25 +159,25 @@ public class MakeupViewManager : BaseView
 				max += maxCnt;
 			}
 
-			progree = cnts / max;
+			progress = cnts / max;
 
 			m_progressBg.SetActive(true);
 			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
-			if (progree > 0.01f)
+			if (progress > 0.01f)
 			{
-				bg.DOFillAmount(progree, 0.1f);
+				bg.DOFillAmount(progress, 0.1f);
 
 			}
 			else
 			{
-				bg.DOFillAmount(progree, 0);
+				bg.DOFillAmount(progress, 0);
 
 			}
 
 			// The bar can only pass 0.98 once every area is nearly cleared; the effect plays on the
 			// hover that takes it past.
-			if (progree > 0.98f && (cnts - 3) / max <= 0.98f)
+			if (progress > 0.98f && (cnts - 3) / max <= 0.98f)
 			{
 				//success
 				AudioManager.Instance.PlaySoundEffect("UI/shiny");
@@ -195,10 +195,10 @@ public class MakeupViewManager : BaseView
 		if (xiurongCnts[idx] < maxCnt)
 		{
 			xiurongCnts[idx] += 3;
-			float progree = xiurongCnts[idx] / maxCnt;
+			float progress = xiurongCnts[idx] / maxCnt;
 			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
 			a.DOKill();
-			a.DOFade(progree, 0.1f);
+			a.DOFade(progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -208,19 +208,19 @@ public class MakeupViewManager : BaseView
 				max += maxCnt;
 			}
 
-			progree = cnts / max;
+			progress = cnts / max;
 
 			m_progressBg.SetActive(true);
 			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
-			if (progree > 0.01f)
+			if (progress > 0.01f)
 			{
-				bg.DOFillAmount(progree, 0.1f);
+				bg.DOFillAmount(progress, 0.1f);
 
 			}
 			else
 			{
-				bg.DOFillAmount(progree, 0);
+				bg.DOFillAmount(progress, 0);
 
 			}
 		}
@@ -243,10 +243,10 @@ public class MakeupViewManager : BaseView
 		if (xiurongSucs[idx] && xiurongbiCnts[idx] < maxCnt)
 		{
 			xiurongbiCnts[idx] += 3;
-			float progree = xiurongbiCnts[idx] / maxCnt;
+			float progress = xiurongbiCnts[idx] / maxCnt;
 			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
 			a.DOKill();
-			a.DOFade(1 - progree, 0.1f);
+			a.DOFade(1 - progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -256,23 +256,23 @@ public class MakeupViewManager : BaseView
 				max += maxCnt;
 			}
 
-			progree = cnts / max;
+			progress = cnts / max;
 
 			m_progressBg.SetActive(true);
 			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
-			if (progree > 0.01f)
+			if (progress > 0.01f)
 			{
-				bg.DOFillAmount(progree, 0.1f);
+				bg.DOFillAmount(progress, 0.1f);
 
 			}
 			else
 			{
-				bg.DOFillAmount(progree, 0);
+				bg.DOFillAmount(progress, 0);
 
 			}
 
-			if (progree > 0.98f && (cnts - 3) / max <= 0.98f)
+			if (progress > 0.98f && (cnts - 3) / max <= 0.98f)
 			{
 				//success
 				AudioManager.Instance.PlaySoundEffect("UI/shiny");
@@ -290,10 +290,10 @@ public class MakeupViewManager : BaseView
 		if (highlineCnts[idx] < maxCnt)
 		{
 			highlineCnts[idx] += 3;
-			float progree = highlineCnts[idx] / maxCnt;
+			float progress = highlineCnts[idx] / maxCnt;
 			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
 			a.DOKill();
-			a.DOFade(progree, 0.1f);
+			a.DOFade(progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -303,19 +303,19 @@ public class MakeupViewManager : BaseView
 				max += maxCnt;
 			}
 
-			progree = cnts / max;
+			progress = cnts / max;
 
 			m_progressBg.SetActive(true);
 			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
-			if (progree > 0.01f)
+			if (progress > 0.01f)
 			{
-				bg.DOFillAmount(progree, 0.1f);
+				bg.DOFillAmount(progress, 0.1f);
 
 			}
 			else
 			{
-				bg.DOFillAmount(progree, 0);
+				bg.DOFillAmount(progress, 0);
 
 			}
 		}
@@ -338,10 +338,10 @@ public class MakeupViewManager : BaseView
 		if (highlineSucs[idx] && highlinebiCnts[idx] < maxCnt)
 		{
 			highlinebiCnts[idx] += 3;
-			float progree = highlinebiCnts[idx] / maxCnt;
+			float progress = highlinebiCnts[idx] / maxCnt;
 			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
 			a.DOKill();
-			a.DOFade(1 - progree, 0.1f);
+			a.DOFade(1 - progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -351,23 +351,23 @@ public class MakeupViewManager : BaseView
 				max += maxCnt;
 			}
 
-			progree = cnts / max;
+			progress = cnts / max;
 
 			m_progressBg.SetActive(true);
 			var bg = m_progressBg.transform.GetChild(0).GetComponent<Image>();
 			bg.DOKill();
-			if (progree > 0.01f)
+			if (progress > 0.01f)
 			{
-				bg.DOFillAmount(progree, 0.1f);
+				bg.DOFillAmount(progress, 0.1f);
 
 			}
 			else
 			{
-				bg.DOFillAmount(progree, 0);
+				bg.DOFillAmount(progress, 0);
 
 			}
 
-			if (progree > 0.98f && (cnts - 3) / max <= 0.98f)
+			if (progress > 0.98f && (cnts - 3) / max <= 0.98f)
 			{
 				//success
 				AudioManager.Instance.PlaySoundEffect("UI/shiny");

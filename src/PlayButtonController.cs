@@ -24,7 +24,7 @@ public class PlayButtonController : MonoBehaviour
     private int movePathCnt = 0;
     private bool isClick = false;
 
-    private bool isDestory = false;
+    private bool isDestroyed = false;
     /// <summary>
     /// Local path for the top ring; each waypoint passed raises movePathCnt, which sets the tap
     /// score.
@@ -101,10 +101,10 @@ public class PlayButtonController : MonoBehaviour
             totalTime -= Time.deltaTime;
             if (totalTime < 0)
             {
-                // isDestory keeps this and the animation callback from destroying twice.
-                if (isDestory)
+                // isDestroyed keeps this and the animation callback from destroying twice.
+                if (isDestroyed)
                     return;
-                isDestory = true;
+                isDestroyed = true;
                 Destroy(gameObject);
             }
         }
@@ -156,9 +156,9 @@ public class PlayButtonController : MonoBehaviour
         // Index 5 makes the player return to "dakuabu" instead of a numbered move.
         RacePageManager.Instance.playAnimationByIndex(5, delegate {
             RacePageManager.Instance.setCanAddPBtn(true);
-            if (isDestory)
+            if (isDestroyed)
                 return;
-            isDestory = true;
+            isDestroyed = true;
             Destroy(gameObject);
         });
     }
