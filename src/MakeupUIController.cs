@@ -186,10 +186,8 @@ public class MakeupUIController : MonoBehaviour
     /// </summary>
     public void jumpTool(RectTransform tool, float delay = 0f)
     {
-        float x = tool.anchoredPosition.x;
-        float y = tool.anchoredPosition.y;
         // The tool jumps back to its own position: 80 units high, 2 hops, over 1 second.
-        tool.DOJumpAnchorPos(new Vector2(x, y), 80f, 2, 1.0f).SetDelay(delay);
+        tool.DOJumpAnchorPos(tool.anchoredPosition, 80f, 2, 1.0f).SetDelay(delay);
     }
 
     private void jumpTool(RectTransform tool)

@@ -52,16 +52,16 @@ public class PlayerController : MonoBehaviour
             }
             else
             {
-                string aniName1 = string.Empty;
+                string nextAniName = string.Empty;
                 if (aniIndex == 5)
                 {
-                    aniName1 = "dakuabu";
+                    nextAniName = "dakuabu";
                 }
                 else
                 {
-                    aniName1 = aniIndex + "";
+                    nextAniName = aniIndex + "";
                 }
-                player.animator.Play(aniName1, 0, 0f);
+                player.animator.Play(nextAniName, 0, 0f);
                 aniIndex = -1;
             }
             

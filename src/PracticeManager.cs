@@ -57,12 +57,12 @@ public class PracticeManager : GamePageManager
                     Collider2D target = targets[index].GetComponent<Collider2D>();
                     // Only colliders on the Default layer count as a drop; the target must be on
                     // that layer.
-                    Collider2D[] tmp = Physics2D.OverlapPointAll(
+                    Collider2D[] hits = Physics2D.OverlapPointAll(
                         obj.transform.position,
                         1 << LayerMask.NameToLayer("Default"));
-                    foreach (Collider2D temp in tmp)
+                    foreach (Collider2D hit in hits)
                     {
-                        if (target == temp)
+                        if (target == hit)
                         {
                             // Hiding the drager ends further matches, so the step is taken once
                             // per drop.
@@ -176,9 +176,9 @@ public class PracticeManager : GamePageManager
                 // The comb starts at the drager's position and visits the four children of the
                 // target in order; the target needs at least four children.
                 comb.position = dragers[step].position;
-                Sequence tmp = DOTween.Sequence();
+                Sequence combSeq = DOTween.Sequence();
                 float time = 1.0f;
-                tmp.Append(comb.DOMove(targets[step].GetChild(0).position, time).OnComplete(delegate {
+                combSeq.Append(comb.DOMove(targets[step].GetChild(0).position, time).OnComplete(delegate {
                     AudioManager.Instance.PlaySoundEffect("Hair/effect/brush_hair");
                 }))
                 .Append(comb.DOMove(targets[step].GetChild(1).position, time).OnComplete(delegate {
