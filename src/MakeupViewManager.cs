@@ -92,9 +92,9 @@ public class MakeupViewManager : BaseView
 			zexiaCnts[idx] += 3;
 			// Per-area alpha, e.g. 3 hovers give 9 / 70, about 0.13.
 			float progress = zexiaCnts[idx] / maxCnt;
-			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
-			a.DOKill();
-			a.DOFade(progress, 0.1f);
+			var areaSprite = tool.currentCollider.GetComponent<SpriteRenderer>();
+			areaSprite.DOKill();
+			areaSprite.DOFade(progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -147,9 +147,9 @@ public class MakeupViewManager : BaseView
 		{
 			zexiabiCnts[idx] += 3;
 			float progress = zexiabiCnts[idx] / maxCnt;
-			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
-			a.DOKill();
-			a.DOFade(1 - progress, 0.1f);
+			var areaSprite = tool.currentCollider.GetComponent<SpriteRenderer>();
+			areaSprite.DOKill();
+			areaSprite.DOFade(1 - progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -196,9 +196,9 @@ public class MakeupViewManager : BaseView
 		{
 			xiurongCnts[idx] += 3;
 			float progress = xiurongCnts[idx] / maxCnt;
-			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
-			a.DOKill();
-			a.DOFade(progress, 0.1f);
+			var areaSprite = tool.currentCollider.GetComponent<SpriteRenderer>();
+			areaSprite.DOKill();
+			areaSprite.DOFade(progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -244,9 +244,9 @@ public class MakeupViewManager : BaseView
 		{
 			xiurongbiCnts[idx] += 3;
 			float progress = xiurongbiCnts[idx] / maxCnt;
-			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
-			a.DOKill();
-			a.DOFade(1 - progress, 0.1f);
+			var areaSprite = tool.currentCollider.GetComponent<SpriteRenderer>();
+			areaSprite.DOKill();
+			areaSprite.DOFade(1 - progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -291,9 +291,9 @@ public class MakeupViewManager : BaseView
 		{
 			highlineCnts[idx] += 3;
 			float progress = highlineCnts[idx] / maxCnt;
-			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
-			a.DOKill();
-			a.DOFade(progress, 0.1f);
+			var areaSprite = tool.currentCollider.GetComponent<SpriteRenderer>();
+			areaSprite.DOKill();
+			areaSprite.DOFade(progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
@@ -339,9 +339,9 @@ public class MakeupViewManager : BaseView
 		{
 			highlinebiCnts[idx] += 3;
 			float progress = highlinebiCnts[idx] / maxCnt;
-			var a = tool.currentCollider.GetComponent<SpriteRenderer>();
-			a.DOKill();
-			a.DOFade(1 - progress, 0.1f);
+			var areaSprite = tool.currentCollider.GetComponent<SpriteRenderer>();
+			areaSprite.DOKill();
+			areaSprite.DOFade(1 - progress, 0.1f);
 
 			int cnts = 0;
 			float max = 0;
