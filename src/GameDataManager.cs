@@ -17,7 +17,7 @@ public class GameDataManager : MonoBehaviour
 
     private static GameDataManager s_instance;
 
-    public string[] m_dressKey = { SaveKey.top.ToString(), SaveKey.skirt.ToString(), SaveKey.shoe.ToString(), SaveKey.glove.ToString(), SaveKey.headwear.ToString() };
+    public string[] m_dresssKey = { SaveKey.top.ToString(), SaveKey.skirt.ToString(), SaveKey.shoe.ToString(), SaveKey.glove.ToString(), SaveKey.headwear.ToString() };
     public bool isFirstInMap = true;
     public bool isPractice = true;
     public GameObject Makeup;

@@ -559,8 +559,8 @@ public class RacePageManager : GamePageManager
             string shoeIdx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.shoe).path;
             string gloveIdx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.glove).path;
             string headwearIdx = GameDataManager.Instance.getDatasByKey(GameDataManager.SaveKey.headwear).path;
-            print(" !!!!!!!!!!!!!!!!!! +++++ top idx :" + topIdx + " key :" + GameDataManager.Instance.m_dressKey[0]);
-            print(" !!!!!!!!!!!!!!!!!! +++++ skirt idx :" + skirtIdx + " key : " + GameDataManager.Instance.m_dressKey[1]);
+            print(" !!!!!!!!!!!!!!!!!! +++++ top idx :" + topIdx + " key :" + GameDataManager.Instance.m_dresssKey[0]);
+            print(" !!!!!!!!!!!!!!!!!! +++++ skirt idx :" + skirtIdx + " key : " + GameDataManager.Instance.m_dresssKey[1]);
             topIdx = topIdx == null ? "1" : topIdx;
             skirtIdx = skirtIdx == null ? "1" : skirtIdx;
             shoeIdx = shoeIdx == null ? "1" : shoeIdx;
