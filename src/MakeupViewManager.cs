@@ -49,7 +49,7 @@ public class MakeupViewManager : BaseView
 	public void onPageChange (PageView page)
 	{
 		// Assumes toolboxs has at least 8 entries; null slots are skipped.
-		for (int i = 0; i < 8; i++)
+		for (int i = 0; i < toolBoxPos.Length; i++)
 		{
 			RectTransform tf = toolboxs[i];
 			if (tf != null)

@@ -60,7 +60,7 @@ public class RankPopup : BasePopUp {
 
 	void showRank()
 	{
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < pys.Length; i++)
 		{
 			pys[i] = ranks[i].anchoredPosition.y;
 		}
